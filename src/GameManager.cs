@@ -28,8 +28,9 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private bool podeRealizarAcao = false;
     /// <summary>
-    /// Read only by the castling checks in RegrasRei. While false, the king's side may castle as
-    /// long as the squares between king and rook are empty.
+    /// Derived from movimentosFeitos at the end of MovimentacaoPeca, so undoing a king's only move
+    /// gives the right back. Read by the castling checks in RegrasRei: while false, the king's side
+    /// may castle as long as the squares between king and rook are empty.
     /// </summary>
     private bool reiBrancoJaMoveu = false;
     private bool reiPretoJaMoveu = false;
@@ -307,6 +308,7 @@ public class GameManager : MonoBehaviour
         // Clears move flags and fades all highlight planes to transparent so the board starts with
         // no squares marked.
         RestartandoTabuleiro();
+        DebugTabuleiro();
     }
 
     /// <summary>
@@ -1596,6 +1598,10 @@ public class GameManager : MonoBehaviour
         // running. Input stays closed until that animation completes.
         RestartandoTabuleiro();
         maquinaDeEstados = 100;
+        // A king that has moved may no longer castle, and an undo of its only move lets it again.
+        reiBrancoJaMoveu = movimentosFeitos.Exists(m => m.qualTipo == PecasTipo.rei && m.qualCor == PecasTipoCor.brancas);
+        reiPretoJaMoveu = movimentosFeitos.Exists(m => m.qualTipo == PecasTipo.rei && m.qualCor == PecasTipoCor.pretas);
+        DebugTabuleiro();
     }
 
     /// <summary>

@@ -393,6 +393,7 @@ namespace UnityEngine
                 foreach (GameObject o in objects) o.destroyed = true;
                 objects.Clear();
                 invokes.Clear();
+                drawn.Clear();
                 Application.loadedLevelName = Application.levelToLoad;
                 Application.levelToLoad = null;
                 levels[Application.loadedLevelName]();

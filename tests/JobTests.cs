@@ -8,10 +8,10 @@ using Xunit;
 
 public class JobTests
 {
-    // Opens a match and plays the commands as the example does; returns the board view.
-    static string Play(params string[] commands)
+    // Opens a match (or goes on with the open one) and plays the commands as the example does; returns the board view.
+    static string Play(bool open, params string[] commands)
     {
-        Program.Open(false);
+        if (open) Program.Open(false);
         foreach (string c in commands) Program.Command(c);
         return Program.View();
     }
@@ -45,5 +45,36 @@ public class JobTests
         Assert.Equal(64, Host.objects.FindAll(o => o.tag == "FundoVermelho" && o.GetComponent<Renderer>().material.color.a == 0).Count);
         Assert.DoesNotContain("*", view);
         Assert.DoesNotContain("Banner", view);
+    }
+
+    [Fact]
+    public void BoardLogAndCastlingRightFollowTheKingsMoves()
+    {
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            Program.Open(false);
+            GameManager.Instance.debugTabuleiro = true;
+            Play(false, "e2", "e4");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        string[] boards = log.ToString().Split("0,7: ");
+        Assert.Equal(3, boards.Length);
+        Assert.Contains("4,1: BP\t", boards[1]);
+        Assert.Contains("4,3: -\t", boards[1]);
+        Assert.Contains("4,3: BP\t", boards[2]);
+        Assert.Contains("4,1: -\t", boards[2]);
+
+        string view = Play(false, "a7", "a6", "g1", "f3", "a6", "a5", "f1", "c4", "a5", "a4", "e1", "e2", "h7", "h6", "e2", "e1", "h6", "h5", "e1");
+        Assert.Equal("wK ", Cell(view, "e1"));
+        Assert.Equal("..*", Cell(view, "f1"));
+        Assert.Equal(".. ", Cell(view, "g1"));
+        view = Play(false, "i9", "undo", "undo", "undo", "undo", "e1");
+        Assert.Equal("..*", Cell(view, "g1"));
     }
 }

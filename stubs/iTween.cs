@@ -13,7 +13,7 @@ public class iTween : MonoBehaviour
     private bool fade;
     private bool running;
     private Hashtable args;
-    private float elapsed, duration;
+    private float elapsed, duration, length;
     private Vector3[] path;
     private List<Renderer> renderers = new List<Renderer>();
     private List<float> startAlpha = new List<float>();
@@ -41,7 +41,8 @@ public class iTween : MonoBehaviour
         iTween t = Begin(target, false, args);
         Vector3 p = target.transform.position;
         t.path = args.Contains("path") ? (Vector3[])args["path"] : new[] { p, new Vector3(args.Contains("x") ? Convert.ToSingle(args["x"]) : p.x, p.y, args.Contains("z") ? Convert.ToSingle(args["z"]) : p.z) };
-        t.duration = Length(t.path) / Convert.ToSingle(args["speed"]);
+        t.length = Length(t.path);
+        t.duration = t.length / Convert.ToSingle(args["speed"]);
     }
 
     // The alpha of the target's renderers (and its children's) goes linearly to "a" over "time".
@@ -101,7 +102,7 @@ public class iTween : MonoBehaviour
         }
         else
         {
-            transform.position = k < 1 ? PointAt(k * Length(path)) : path[path.Length - 1];
+            transform.position = k < 1 ? PointAt(k * length) : path[path.Length - 1];
         }
         if (k < 1) return;
         running = false;

@@ -35,9 +35,7 @@ public class JobTests
     [Fact]
     public void SelectOpensOnlyOwnPieces()
     {
-        Program.Open(false);
-        Program.WaitReady();
-        Assert.Equal("e4 e3", Marked(Play(false, "e5", "e2")));
+        Assert.Equal("e4 e3", Marked(Play(true, "e5", "e2")));
         Assert.Equal("e4 e3", Marked(Play(false, "i9", "e7", "e2")));
         Assert.Equal(0.5f, Host.objects.Find(o => o.tag == "FundoVermelho" && o.transform.position.x == 4 && o.transform.position.z == 3).GetComponent<Renderer>().material.color.a);
     }

@@ -9,10 +9,11 @@ public static class Program
 {
     public const string Level = "Xadrez";
     public static GameObject pivot, winWhite, winBlack;
-    static bool touch;
+    static bool touch, debug;
 
     public static void Main(string[] args)
     {
+        debug = Array.IndexOf(args, "--debug") >= 0;
         Open(Array.IndexOf(args, "--android") >= 0);
         WaitReady();
         Console.WriteLine(View());
@@ -113,6 +114,7 @@ public static class Program
         }
         GameManager gm = new GameObject("GameManager").AddComponent<GameManager>();
         gm.pecasPossiveis = pecas;
+        gm.debugTabuleiro = debug;
         gm.planoInferior = Prefab(prefabs, "Plano", new Vector3(1, 0.01f, 1), new Color(1, 0, 0, 1));
         gm.refOrganizacao = new GameObject("Organizacao");
         gm.partDestruicao = new GameObject("partDestruicao");

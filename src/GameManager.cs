@@ -30,7 +30,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Derived from movimentosFeitos at the end of MovimentacaoPeca, so undoing a king's only move
     /// gives the right back. Read by the castling checks in RegrasRei: while false, the king's side
-    /// may castle as long as the squares between king and rook are empty.
+    /// may castle as long as the squares between king and rook are empty and the rook has not moved.
     /// </summary>
     private bool reiBrancoJaMoveu = false;
     private bool reiPretoJaMoveu = false;
@@ -861,7 +861,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// The king steps one square in any of eight directions. Castling is then added when the king
     /// is on its home square, the squares between it and the corner are empty, and the corner holds
-    /// a rook.
+    /// the rook that started there.
     /// </summary>
     void RegrasRei(GameObject pecaAtual)
     {
@@ -904,9 +904,8 @@ public class GameManager : MonoBehaviour
                     {
                         if(tabuleiro[6,0].pecaTipo == PecasTipo.vazio)
                         {
-                            // This checks only that the corner holds a rook, not its colour or
-                            // whether it has moved.
-                            if(tabuleiro[7,0].pecaTipo == PecasTipo.torre)
+                            // The corner must still hold the rook that started there.
+                            if(tabuleiro[7,0].pecaTipo == PecasTipo.torre && !TorreJaMoveu(7,0))
                             {
                                 tabuleiro[6,0].podeReceberAcao = true;
                                 tabuleiro[6,0].roquePequeno = true;
@@ -926,7 +925,7 @@ public class GameManager : MonoBehaviour
                     {
                         if(tabuleiro[6,7].pecaTipo == PecasTipo.vazio)
                         {
-                            if(tabuleiro[7,7].pecaTipo == PecasTipo.torre)
+                            if(tabuleiro[7,7].pecaTipo == PecasTipo.torre && !TorreJaMoveu(7,7))
                             {
                                 tabuleiro[6,7].podeReceberAcao = true;
                                 tabuleiro[6,7].roquePequeno = true;
@@ -951,7 +950,7 @@ public class GameManager : MonoBehaviour
                         {
                             if(tabuleiro[1,0].pecaTipo == PecasTipo.vazio)
                             {
-                                if(tabuleiro[0,0].pecaTipo == PecasTipo.torre)
+                                if(tabuleiro[0,0].pecaTipo == PecasTipo.torre && !TorreJaMoveu(0,0))
                                 {
                                     tabuleiro[2,0].podeReceberAcao = true;
                                     tabuleiro[2,0].roqueGrande = true;
@@ -974,7 +973,7 @@ public class GameManager : MonoBehaviour
                         {
                             if(tabuleiro[1,7].pecaTipo == PecasTipo.vazio)
                             {
-                                if(tabuleiro[0,7].pecaTipo == PecasTipo.torre)
+                                if(tabuleiro[0,7].pecaTipo == PecasTipo.torre && !TorreJaMoveu(0,7))
                                 {
                                     tabuleiro[2,7].podeReceberAcao = true;
                                     tabuleiro[2,7].roqueGrande = true;
@@ -985,6 +984,15 @@ public class GameManager : MonoBehaviour
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// True once a move has left or landed on the corner square, so the rook there, if any, is
+    /// not one that may castle. Undoing those moves gives the right back.
+    /// </summary>
+    bool TorreJaMoveu(int x, int y)
+    {
+        return movimentosFeitos.Exists(m => m.origem.Equals(new Vector2(x,y)) || m.destino.Equals(new Vector2(x,y)));
     }
 
     /// <summary>
@@ -1026,8 +1034,8 @@ public class GameManager : MonoBehaviour
         novaRegraQuatro.posicoesPossiveis.Add(new Vector2(-1,-1)); // CIMA ESQUERDA
 
         // Index 0 is the single step. Index 1, the double step, is allowed only from the starting
-        // row (1 for white) and only when the landing square is empty. Forward steps never
-        // capture.
+        // row (1 for white) and only when the square passed over and the landing square are
+        // empty. Forward steps never capture.
         if(novaRegraUm.cor == corJogador)
         {
             for(int x2 = 0; x2 < novaRegraUm.posicoesPossiveis.Count; x2++)
@@ -1044,7 +1052,7 @@ public class GameManager : MonoBehaviour
                         }
                         else
                         {
-                            if((int)pecaAtual.transform.position.z == 1)
+                            if((int)pecaAtual.transform.position.z == 1 && tabuleiro[x,y - 1].pecaTipo == PecasTipo.vazio)
                             {
                                 tabuleiro[x,y].podeReceberAcao = true;
                             }
@@ -1104,7 +1112,7 @@ public class GameManager : MonoBehaviour
                         }
                         else
                         {
-                            if((int)pecaAtual.transform.position.z == 6)
+                            if((int)pecaAtual.transform.position.z == 6 && tabuleiro[x,y + 1].pecaTipo == PecasTipo.vazio)
                             {
                                 tabuleiro[x,y].podeReceberAcao = true;
                             }

@@ -142,7 +142,7 @@ public class JobTests
     }
 
     [Fact]
-    public void BoardLogAndCastlingRightFollowTheKingsMoves()
+    public void BoardLogAndCastlingRightFollowTheKingsAndRooksMoves()
     {
         string[] boards = Logged(() =>
         {
@@ -160,5 +160,7 @@ public class JobTests
         Assert.Equal("e2 f1", Marked(view));
         view = Play(false, "i9", "undo", "undo", "undo", "undo", "e1");
         Assert.Equal("e2 f1 g1", Marked(view));
+        view = Play(true, "g1", "f3", "a7", "a6", "h1", "g1", "a6", "a5", "g1", "h1", "a5", "a4", "e2", "e4", "b7", "b6", "f1", "c4", "b6", "b5", "e1");
+        Assert.Equal("e2 f1", Marked(view));
     }
 }

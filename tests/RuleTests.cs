@@ -11,6 +11,8 @@ public class RuleTests
         Assert.Equal("a6 a5", Marked(Play(false, "i9", "a7")));
         Assert.Equal("d5 e5", Marked(Play(false, "i9", "h7", "h6", "e4")));
         Assert.Equal("b4 b3", Marked(Play(false, "i9", "b2")));
+        Assert.Equal("", Marked(Play(true, "b1", "c3", "b8", "c6", "c2")));
+        Assert.Equal("", Marked(Play(false, "i9", "a2", "a3", "c7")));
     }
 
     [Fact]

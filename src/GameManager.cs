@@ -160,8 +160,8 @@ public class GameManager : MonoBehaviour
         GameObject pai3 = new GameObject();
         pai3.name = "Fundos Vermelhos";
         pai3.transform.parent = refOrganizacao.transform;
-        // The array is created from largura and altura, but the later loops and the rules
-        // hard-code 8, so both sizes must stay 8.
+        // The array is created from largura and altura, but the starting squares and the rules'
+        // fixed rows and columns assume 8, so both sizes must stay 8.
         tabuleiro = new MapManagerPosicoes[largura,altura];
         // preenchendo o tabuleiro com os dados padrões
         for(int x = 0; x < largura; x++)
@@ -318,9 +318,9 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void RestartandoTabuleiro()
     {
-        for(int x = 0; x < 8; x++)
+        for(int x = 0; x < largura; x++)
         {
-            for(int y = 0; y < 8; y++)
+            for(int y = 0; y < altura; y++)
             {
                 tabuleiro[x,y].podeReceberAcao = false;
                 tabuleiro[x,y].enPassant = false;
@@ -408,9 +408,9 @@ public class GameManager : MonoBehaviour
     void MostrandoOpcoesPecaAtual(RaycastHit hit)
     {
         PosicoesPossiveisRetorno(hit.collider.gameObject);
-        for(int x = 0; x < 8; x++)
+        for(int x = 0; x < largura; x++)
         {
-            for(int y = 0; y < 8; y++)
+            for(int y = 0; y < altura; y++)
             {
                 if(tabuleiro[x,y].podeReceberAcao)
                 {
@@ -466,11 +466,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z + i >= 0)
             {
-                if((int)pecaAtual.transform.position.z + i < 8)
+                if((int)pecaAtual.transform.position.z + i < altura)
                 {
                     if((int)pecaAtual.transform.position.x + i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x + i < 8)
+                        if((int)pecaAtual.transform.position.x + i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x + i,(int)pecaAtual.transform.position.z + i].pecaTipo == PecasTipo.vazio)
                             {
@@ -494,11 +494,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z - i >= 0)
             {
-                if((int)pecaAtual.transform.position.z - i < 8)
+                if((int)pecaAtual.transform.position.z - i < altura)
                 {
                     if((int)pecaAtual.transform.position.x + i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x + i < 8)
+                        if((int)pecaAtual.transform.position.x + i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x + i,(int)pecaAtual.transform.position.z - i].pecaTipo == PecasTipo.vazio)
                             {
@@ -522,11 +522,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z + i >= 0)
             {
-                if((int)pecaAtual.transform.position.z + i < 8)
+                if((int)pecaAtual.transform.position.z + i < altura)
                 {
                     if((int)pecaAtual.transform.position.x - i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x - i < 8)
+                        if((int)pecaAtual.transform.position.x - i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x - i,(int)pecaAtual.transform.position.z + i].pecaTipo == PecasTipo.vazio)
                             {
@@ -550,11 +550,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z - i >= 0)
             {
-                if((int)pecaAtual.transform.position.z - i < 8)
+                if((int)pecaAtual.transform.position.z - i < altura)
                 {
                     if((int)pecaAtual.transform.position.x - i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x - i < 8)
+                        if((int)pecaAtual.transform.position.x - i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x - i,(int)pecaAtual.transform.position.z - i].pecaTipo == PecasTipo.vazio)
                             {
@@ -717,11 +717,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z + i >= 0)
             {
-                if((int)pecaAtual.transform.position.z + i < 8)
+                if((int)pecaAtual.transform.position.z + i < altura)
                 {
                     if((int)pecaAtual.transform.position.x + i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x + i < 8)
+                        if((int)pecaAtual.transform.position.x + i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x + i,(int)pecaAtual.transform.position.z + i].pecaTipo == PecasTipo.vazio)
                             {
@@ -744,11 +744,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z - i >= 0)
             {
-                if((int)pecaAtual.transform.position.z - i < 8)
+                if((int)pecaAtual.transform.position.z - i < altura)
                 {
                     if((int)pecaAtual.transform.position.x + i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x + i < 8)
+                        if((int)pecaAtual.transform.position.x + i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x + i,(int)pecaAtual.transform.position.z - i].pecaTipo == PecasTipo.vazio)
                             {
@@ -771,11 +771,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z + i >= 0)
             {
-                if((int)pecaAtual.transform.position.z + i < 8)
+                if((int)pecaAtual.transform.position.z + i < altura)
                 {
                     if((int)pecaAtual.transform.position.x - i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x - i < 8)
+                        if((int)pecaAtual.transform.position.x - i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x - i,(int)pecaAtual.transform.position.z + i].pecaTipo == PecasTipo.vazio)
                             {
@@ -798,11 +798,11 @@ public class GameManager : MonoBehaviour
         {
             if((int)pecaAtual.transform.position.z - i >= 0)
             {
-                if((int)pecaAtual.transform.position.z - i < 8)
+                if((int)pecaAtual.transform.position.z - i < altura)
                 {
                     if((int)pecaAtual.transform.position.x - i >= 0)
                     {
-                        if((int)pecaAtual.transform.position.x - i < 8)
+                        if((int)pecaAtual.transform.position.x - i < largura)
                         {
                             if(tabuleiro[(int)pecaAtual.transform.position.x - i,(int)pecaAtual.transform.position.z - i].pecaTipo == PecasTipo.vazio)
                             {
@@ -844,7 +844,7 @@ public class GameManager : MonoBehaviour
         {
             int x = (int)pecaAtual.transform.position.x + (int)novaRegra.posicoesPossiveis[x2].x;
             int y = (int)pecaAtual.transform.position.z + (int)novaRegra.posicoesPossiveis[x2].y;
-            if(x < 8 && y < 8 && x >= 0 && y >= 0)
+            if(x < largura && y < altura && x >= 0 && y >= 0)
             {
                 if(tabuleiro[x,y].pecaTipo == PecasTipo.vazio)
                 {
@@ -880,7 +880,7 @@ public class GameManager : MonoBehaviour
         {
             int x = (int)pecaAtual.transform.position.x + (int)novaRegra.posicoesPossiveis[x2].x;
             int y = (int)pecaAtual.transform.position.z + (int)novaRegra.posicoesPossiveis[x2].y;
-            if(x < 8 && y < 8 && x >= 0 && y >= 0)
+            if(x < largura && y < altura && x >= 0 && y >= 0)
             {
                 if(tabuleiro[x,y].pecaTipo == PecasTipo.vazio)
                 {
@@ -1042,7 +1042,7 @@ public class GameManager : MonoBehaviour
             {
                 int x = (int)pecaAtual.transform.position.x + (int)novaRegraUm.posicoesPossiveis[x2].x;
                 int y = (int)pecaAtual.transform.position.z + (int)novaRegraUm.posicoesPossiveis[x2].y;
-                if(x < 8 && y < 8 && x >= 0 && y >= 0)
+                if(x < largura && y < altura && x >= 0 && y >= 0)
                 {
                     if(tabuleiro[x,y].pecaTipo == PecasTipo.vazio)
                     {
@@ -1069,7 +1069,7 @@ public class GameManager : MonoBehaviour
             {
                 int x = (int)pecaAtual.transform.position.x + (int)novaRegraDois.posicoesPossiveis[x2].x;
                 int y = (int)pecaAtual.transform.position.z + (int)novaRegraDois.posicoesPossiveis[x2].y;
-                if(x < 8 && y < 8 && x >= 0 && y >= 0)
+                if(x < largura && y < altura && x >= 0 && y >= 0)
                 {
                     if(tabuleiro[x,y].pecaTipo == PecasTipo.vazio)
                     {
@@ -1102,7 +1102,7 @@ public class GameManager : MonoBehaviour
             {
                 int x = (int)pecaAtual.transform.position.x + (int)novaRegraTres.posicoesPossiveis[x2].x;
                 int y = (int)pecaAtual.transform.position.z + (int)novaRegraTres.posicoesPossiveis[x2].y;
-                if(x < 8 && y < 8 && x >= 0 && y >= 0)
+                if(x < largura && y < altura && x >= 0 && y >= 0)
                 {
                     if(tabuleiro[x,y].pecaTipo == PecasTipo.vazio)
                     {
@@ -1127,7 +1127,7 @@ public class GameManager : MonoBehaviour
             {
                 int x = (int)pecaAtual.transform.position.x + (int)novaRegraQuatro.posicoesPossiveis[x2].x;
                 int y = (int)pecaAtual.transform.position.z + (int)novaRegraQuatro.posicoesPossiveis[x2].y;
-                if(x < 8 && y < 8 && x >= 0 && y >= 0)
+                if(x < largura && y < altura && x >= 0 && y >= 0)
                 {
                     if(tabuleiro[x,y].pecaTipo == PecasTipo.vazio)
                     {
@@ -1644,7 +1644,7 @@ public class GameManager : MonoBehaviour
         string stringDebug = string.Empty;
         for(int y = 7; y > -1; y--)
         {
-            for(int x = 0; x < 8; x++)
+            for(int x = 0; x < largura; x++)
             {
                 stringDebug += x + "," + y + ": ";
                 // Empty squares have colour inexistente, which matches no case here, so they print

@@ -172,7 +172,7 @@ public class GameManager : MonoBehaviour
                 // Every square gets its own highlight plane at its grid position, raised slightly
                 // above y=0. Clicks on empty squares hit these planes, which is why input code
                 // reads board indices from the collider's position.
-                tabuleiro[x,y].planoInferior = Instantiate(planoInferior, new Vector3((float)x,0.03608865f,(float)y), planoInferior.transform.rotation) as GameObject;
+                tabuleiro[x,y].planoInferior = Instantiate(planoInferior, new Vector3(x,0.03608865f,y), planoInferior.transform.rotation) as GameObject;
                 // The plane tag is set here. Transparency is driven separately by iTween FadeTo.
                 tabuleiro[x,y].planoInferior.tag = "FundoVermelho";
                 tabuleiro[x,y].pecaTipo = PecasTipo.vazio;
@@ -193,11 +193,11 @@ public class GameManager : MonoBehaviour
                 {
                     // White pawns go on row 1 and black pawns on row 6. The pawn rules rely on
                     // exactly these rows for the two-square first move.
-                    tabuleiro[x,1].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3((float)x,0,1f), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
+                    tabuleiro[x,1].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(x,0,1f), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[x,1].pecaTipo = PecasTipo.peao;
                     tabuleiro[x,1].peca.transform.parent = pai.transform;
                     tabuleiro[x,1].cor = PecasTipoCor.brancas;
-                    tabuleiro[x,6].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3((float)x,0,6f), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
+                    tabuleiro[x,6].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(x,0,6f), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[x,6].pecaTipo = PecasTipo.peao;
                     tabuleiro[x,6].peca.transform.parent = pai2.transform;
                     tabuleiro[x,6].cor = PecasTipoCor.pretas;
@@ -1288,7 +1288,7 @@ public class GameManager : MonoBehaviour
             // The record is taken before the board changes, so it holds the mover's type and
             // colour and the type that stood on the destination, which undo uses to rebuild a
             // captured piece.
-            movimentosFeitos.Add(new MovimentosRealizados(new Vector2(pecaSelecionada.x, pecaSelecionada.y), destino, tabuleiro[(int)pecaSelecionada.x, (int)pecaSelecionada.y].pecaTipo, tabuleiro[(int)destino.x, (int)destino.y].pecaTipo, tabuleiro[(int)pecaSelecionada.x, (int)pecaSelecionada.y].cor, enPassant, roqueGrande, roquePequeno));
+            movimentosFeitos.Add(new MovimentosRealizados(pecaSelecionada, destino, tabuleiro[(int)pecaSelecionada.x, (int)pecaSelecionada.y].pecaTipo, tabuleiro[(int)destino.x, (int)destino.y].pecaTipo, tabuleiro[(int)pecaSelecionada.x, (int)pecaSelecionada.y].cor, enPassant, roqueGrande, roquePequeno));
         }
         Vector3[] caminho = new Vector3[3];
         caminho[0] = new Vector3(pecaSelecionada.x, 0, pecaSelecionada.y);
@@ -1482,13 +1482,13 @@ public class GameManager : MonoBehaviour
                         // If the mover was black, the piece it took was white, and the reverse.
                         if(movimentoAtualDesfazer.qualCor == PecasTipoCor.pretas)
                         {
-                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].peca = Instantiate(pecasPossiveis[i].prefabBrancas, new Vector3((int)movimentoAtualDesfazer.destino.x,0,(int)movimentoAtualDesfazer.destino.y), pecasPossiveis[i].prefabBrancas.transform.rotation) as GameObject;
+                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].peca = Instantiate(pecasPossiveis[i].prefabBrancas, new Vector3(movimentoAtualDesfazer.destino.x,0,movimentoAtualDesfazer.destino.y), pecasPossiveis[i].prefabBrancas.transform.rotation) as GameObject;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].pecaTipo = movimentoAtualDesfazer.qualTipoDestino;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].cor = PecasTipoCor.brancas;
                         }
                         else
                         {
-                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].peca = Instantiate(pecasPossiveis[i].prefabPretas, new Vector3((int)movimentoAtualDesfazer.destino.x,0,(int)movimentoAtualDesfazer.destino.y), pecasPossiveis[i].prefabPretas.transform.rotation) as GameObject;
+                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].peca = Instantiate(pecasPossiveis[i].prefabPretas, new Vector3(movimentoAtualDesfazer.destino.x,0,movimentoAtualDesfazer.destino.y), pecasPossiveis[i].prefabPretas.transform.rotation) as GameObject;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].pecaTipo = movimentoAtualDesfazer.qualTipoDestino;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y].cor = PecasTipoCor.pretas;
                         }
@@ -1504,13 +1504,13 @@ public class GameManager : MonoBehaviour
                     {
                         if(movimentoAtualDesfazer.qualCor == PecasTipoCor.pretas)
                         {
-                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y + 1].peca = Instantiate(pecasPossiveis[i].prefabBrancas, new Vector3((int)movimentoAtualDesfazer.destino.x,0,(int)movimentoAtualDesfazer.destino.y + 1), pecasPossiveis[i].prefabBrancas.transform.rotation) as GameObject;
+                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y + 1].peca = Instantiate(pecasPossiveis[i].prefabBrancas, new Vector3(movimentoAtualDesfazer.destino.x,0,movimentoAtualDesfazer.destino.y + 1), pecasPossiveis[i].prefabBrancas.transform.rotation) as GameObject;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y + 1].pecaTipo = PecasTipo.peao;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y + 1].cor = PecasTipoCor.brancas;
                         }
                         else
                         {
-                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y - 1].peca = Instantiate(pecasPossiveis[i].prefabPretas, new Vector3((int)movimentoAtualDesfazer.destino.x,0,(int)movimentoAtualDesfazer.destino.y - 1), pecasPossiveis[i].prefabPretas.transform.rotation) as GameObject;
+                            tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y - 1].peca = Instantiate(pecasPossiveis[i].prefabPretas, new Vector3(movimentoAtualDesfazer.destino.x,0,movimentoAtualDesfazer.destino.y - 1), pecasPossiveis[i].prefabPretas.transform.rotation) as GameObject;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y - 1].pecaTipo = PecasTipo.peao;
                             tabuleiro[(int)movimentoAtualDesfazer.destino.x,(int)movimentoAtualDesfazer.destino.y - 1].cor = PecasTipoCor.pretas;
                         }

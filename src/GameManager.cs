@@ -151,15 +151,15 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void IniciandoTabuleiro()
     {
-        GameObject pai = new GameObject();
-        pai.name = "Peças Brancas";
-        pai.transform.parent = refOrganizacao.transform;
-        GameObject pai2 = new GameObject();
-        pai2.name = "Peças Pretas";
-        pai2.transform.parent = refOrganizacao.transform;
-        GameObject pai3 = new GameObject();
-        pai3.name = "Fundos Vermelhos";
-        pai3.transform.parent = refOrganizacao.transform;
+        GameObject paiPecasBrancas = new GameObject();
+        paiPecasBrancas.name = "Peças Brancas";
+        paiPecasBrancas.transform.parent = refOrganizacao.transform;
+        GameObject paiPecasPretas = new GameObject();
+        paiPecasPretas.name = "Peças Pretas";
+        paiPecasPretas.transform.parent = refOrganizacao.transform;
+        GameObject paiFundosVermelhos = new GameObject();
+        paiFundosVermelhos.name = "Fundos Vermelhos";
+        paiFundosVermelhos.transform.parent = refOrganizacao.transform;
         // The array is created from largura and altura, but the starting squares and the rules'
         // fixed rows and columns assume 8, so both sizes must stay 8.
         tabuleiro = new MapManagerPosicoes[largura,altura];
@@ -177,7 +177,7 @@ public class GameManager : MonoBehaviour
                 tabuleiro[x,y].planoInferior.tag = "FundoVermelho";
                 tabuleiro[x,y].pecaTipo = PecasTipo.vazio;
                 tabuleiro[x,y].cor = PecasTipoCor.inexistente;
-                tabuleiro[x,y].planoInferior.transform.parent = pai3.transform;
+                tabuleiro[x,y].planoInferior.transform.parent = paiFundosVermelhos.transform;
             }
         }
 
@@ -195,11 +195,11 @@ public class GameManager : MonoBehaviour
                     // exactly these rows for the two-square first move.
                     tabuleiro[x,1].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(x,0,1f), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[x,1].pecaTipo = PecasTipo.peao;
-                    tabuleiro[x,1].peca.transform.parent = pai.transform;
+                    tabuleiro[x,1].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[x,1].cor = PecasTipoCor.brancas;
                     tabuleiro[x,6].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(x,0,6f), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[x,6].pecaTipo = PecasTipo.peao;
-                    tabuleiro[x,6].peca.transform.parent = pai2.transform;
+                    tabuleiro[x,6].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[x,6].cor = PecasTipoCor.pretas;
                 }
             }
@@ -217,75 +217,75 @@ public class GameManager : MonoBehaviour
                 case PecasTipo.torre:
                     tabuleiro[0,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(0,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[0,0].pecaTipo = PecasTipo.torre;
-                    tabuleiro[0,0].peca.transform.parent = pai.transform;
+                    tabuleiro[0,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[0,0].cor = PecasTipoCor.brancas;
                     
                     tabuleiro[7,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(7,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[7,0].pecaTipo = PecasTipo.torre;
-                    tabuleiro[7,0].peca.transform.parent = pai.transform;
+                    tabuleiro[7,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[7,0].cor = PecasTipoCor.brancas;
 
                     tabuleiro[0,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(0,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[0,7].pecaTipo = PecasTipo.torre;
-                    tabuleiro[0,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[0,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[0,7].cor = PecasTipoCor.pretas;
 
                     tabuleiro[7,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(7,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[7,7].pecaTipo = PecasTipo.torre;
-                    tabuleiro[7,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[7,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[7,7].cor = PecasTipoCor.pretas;
                 break;
                 case PecasTipo.cavalo:
                     tabuleiro[1,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(1,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[1,0].pecaTipo = PecasTipo.cavalo;
-                    tabuleiro[1,0].peca.transform.parent = pai.transform;
+                    tabuleiro[1,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[1,0].cor = PecasTipoCor.brancas;
 
                     tabuleiro[6,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(6,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[6,0].pecaTipo = PecasTipo.cavalo;
-                    tabuleiro[6,0].peca.transform.parent = pai.transform;
+                    tabuleiro[6,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[6,0].cor = PecasTipoCor.brancas;
 
                     tabuleiro[1,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(1,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[1,7].pecaTipo = PecasTipo.cavalo;
-                    tabuleiro[1,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[1,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[1,7].cor = PecasTipoCor.pretas;
 
                     tabuleiro[6,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(6,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[6,7].pecaTipo = PecasTipo.cavalo;
-                    tabuleiro[6,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[6,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[6,7].cor = PecasTipoCor.pretas;
                 break;
                 case PecasTipo.bispo:
                     tabuleiro[2,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(2,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[2,0].pecaTipo = PecasTipo.bispo;
-                    tabuleiro[2,0].peca.transform.parent = pai.transform;
+                    tabuleiro[2,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[2,0].cor = PecasTipoCor.brancas;
 
                     tabuleiro[5,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(5,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[5,0].pecaTipo = PecasTipo.bispo;
-                    tabuleiro[5,0].peca.transform.parent = pai.transform;
+                    tabuleiro[5,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[5,0].cor = PecasTipoCor.brancas;
 
                     tabuleiro[2,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(2,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[2,7].pecaTipo = PecasTipo.bispo;
-                    tabuleiro[2,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[2,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[2,7].cor = PecasTipoCor.pretas;
 
                     tabuleiro[5,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(5,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[5,7].pecaTipo = PecasTipo.bispo;
-                    tabuleiro[5,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[5,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[5,7].cor = PecasTipoCor.pretas;
                 break;
                 case PecasTipo.rainha:
                     tabuleiro[3,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(3,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[3,0].pecaTipo = PecasTipo.rainha;
-                    tabuleiro[3,0].peca.transform.parent = pai.transform;
+                    tabuleiro[3,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[3,0].cor = PecasTipoCor.brancas;
 
                     tabuleiro[3,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(3,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[3,7].pecaTipo = PecasTipo.rainha;
-                    tabuleiro[3,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[3,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[3,7].cor = PecasTipoCor.pretas;
                 break;
                 // Kings start on column 4, rows 0 and 7. Castling is offered only from these
@@ -293,12 +293,12 @@ public class GameManager : MonoBehaviour
                 case PecasTipo.rei:
                     tabuleiro[4,0].peca = Instantiate(pecasPossiveis[y].prefabBrancas, new Vector3(4,0,0), pecasPossiveis[y].prefabBrancas.transform.rotation) as GameObject;
                     tabuleiro[4,0].pecaTipo = PecasTipo.rei;
-                    tabuleiro[4,0].peca.transform.parent = pai.transform;
+                    tabuleiro[4,0].peca.transform.parent = paiPecasBrancas.transform;
                     tabuleiro[4,0].cor = PecasTipoCor.brancas;
 
                     tabuleiro[4,7].peca = Instantiate(pecasPossiveis[y].prefabPretas, new Vector3(4,0,7), pecasPossiveis[y].prefabPretas.transform.rotation) as GameObject;
                     tabuleiro[4,7].pecaTipo = PecasTipo.rei;
-                    tabuleiro[4,7].peca.transform.parent = pai2.transform;
+                    tabuleiro[4,7].peca.transform.parent = paiPecasPretas.transform;
                     tabuleiro[4,7].cor = PecasTipoCor.pretas;
                 break;
             }

@@ -132,7 +132,6 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public static Quaternion identity { get { return new Quaternion(); } }
     }
 
     public struct Color
